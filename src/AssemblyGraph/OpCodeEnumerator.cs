@@ -48,11 +48,11 @@ namespace AssemblyGraph
 
 	internal class IntOperandInstruction : Instruction
 	{
-		public int Value;
+		public int Token;
 
 		public IntOperandInstruction(MethodBase methodBase, int offset, OpCode opCode, int value) : base(methodBase, offset, opCode)
 		{
-			this.Value = value;
+			this.Token = value;
 		}
 	}
 
