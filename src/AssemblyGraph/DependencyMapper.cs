@@ -1140,9 +1140,9 @@ namespace AssemblyGraph
 						CallEdge newTe = AddEdge(currrentSourceMember, newTarget);
 						if (newTe != null)
 						{
-							// This is a reference comparison with a string literal, so it only
-							// matches when both hold the same interned string instance.
-							if (newTarget.Properties[StringTable.GetString17()] == (object)StringTable.GetString86())
+							// A field whose node has the event type is recorded as a call rather
+							// than a data access.
+							if (StringTable.GetString86().Equals(newTarget.Properties[StringTable.GetString17()]))
 								newTe.Annotations[StringTable.GetString17()] = StringTable.GetString83();
 							else
 								newTe.Annotations[StringTable.GetString17()] = StringTable.GetString87();

@@ -47,6 +47,8 @@ namespace AssemblyGraph.Tests
 			CallEdge call = Analysis.Edge(m, twice, step);
 			Assert.Equal(StringTable.GetString83(), call.Annotations[Type]);
 			Assert.Equal(2, call.Annotations[StringTable.GetString84()]);
+			// Reading an event's field is a call; a plain field read stays an access.
+			Assert.Equal(StringTable.GetString83(), Analysis.Kind(m, square.ChildrenByFullName["Raise()"], square.ChildrenByFullName["Changed"]));
 			Assert.Equal(StringTable.GetString87(), Analysis.Kind(m, area, square.ChildrenByFullName["Side"]));
 			Assert.Equal(StringTable.GetString85(), Analysis.Kind(m, twice, square));
 

@@ -25,6 +25,8 @@ namespace AssemblyGraph.Tests.Fixtures
 
 		public int Size { get; set; }
 
+		public event EventHandler Changed;
+
 		public override double Area()
 		{
 			return Side * Side;
@@ -34,6 +36,12 @@ namespace AssemblyGraph.Tests.Fixtures
 		{
 			Square local = this;
 			return local.Side + Step(1) + Step(2);
+		}
+
+		public void Raise()
+		{
+			if (Changed != null)
+				Changed(this, EventArgs.Empty);
 		}
 
 		public int Grade(object o, int n)
