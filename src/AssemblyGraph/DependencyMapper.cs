@@ -231,18 +231,18 @@ namespace AssemblyGraph
 						FullyQualifiedName = FullyQualifiedName.Substring(4);
 
 					CallNode Curr = node;
-					// This reads the parent's type property before the loop. The parent must
-					// therefore carry that property, so only the root may have a null type, and
-					// the root is never a parent reached here.
-					string parentTypeCurr = Curr.Parent.Properties[StringTable.GetString17()].ToString();
+					// This reads the parent's type property before the loop. Only the root has no
+					// type, and the walk stops below it as below a module or an assembly: with
+					// IgnoreModuleScope, namespaces and types hang directly under the root.
+					string parentTypeCurr = Curr.Parent == RootNode ? null : Curr.Parent.Properties[StringTable.GetString17()].ToString();
 
-					while (Curr.Parent != null && (parentTypeCurr != StringTable.GetString18() && parentTypeCurr != StringTable.GetString19()))
+					while (parentTypeCurr != null && (parentTypeCurr != StringTable.GetString18() && parentTypeCurr != StringTable.GetString19()))
 					{
 						Curr = Curr.Parent;
 						FullyQualifiedName = Curr.Name + StringTable.GetString23() + FullyQualifiedName;
 						// Parent names are prepended one level at a time, so Type then Member
 						// becomes "Namespace" + separator + "Type" + separator + "Member".
-						parentTypeCurr = Curr.Parent.Properties[StringTable.GetString17()].ToString();
+						parentTypeCurr = Curr.Parent == RootNode ? null : Curr.Parent.Properties[StringTable.GetString17()].ToString();
 					}
 
 					node.Properties[StringTable.GetString24()] = FullyQualifiedName;

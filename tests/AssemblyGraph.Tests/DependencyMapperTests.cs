@@ -93,6 +93,17 @@ namespace AssemblyGraph.Tests
 		}
 
 		[Fact]
+		public void IgnoreModuleScopeHangsNamespacesUnderTheRoot()
+		{
+			DependencyMapper m = Analysis.Run(x => x.IgnoreModuleScope = true);
+			CallNode square = Analysis.Type(m, "Square");
+
+			Assert.Same(m.RootNode, square.Parent.Parent);
+			Assert.Equal(Analysis.Ns, Analysis.Id(square.Parent));
+			Assert.Equal(Analysis.Ns + ".Square.Area", Analysis.Id(square.ChildrenByFullName["Area()"]));
+		}
+
+		[Fact]
 		public void AFileThatIsNoAssemblyIsReportedAsALoadError()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
