@@ -194,7 +194,10 @@ namespace AssemblyGraph
 		/// </summary>
 		private void CloseSQLDB()
 		{
-			sqlite_conn.Close();
+			// The exports close the connection on their error paths too, where a failed delete
+			// may have left no connection to close.
+			if (sqlite_conn != null)
+				sqlite_conn.Close();
 		}
 
 		/// <summary>
@@ -1317,9 +1320,10 @@ namespace AssemblyGraph
 									CallNode currrentSourceMember = GetMemberNode(member);
 									if (currrentSourceMember == null)
 										continue;
-									// The called-member list is reset for each member, so only the
-									// last member that maps to a node keeps its list.
-									currrentSourceMember.Nodes = new List<CallNode>();
+									// Members that map to one node, such as both accessors of a
+									// property, share one called-member list.
+									if (currrentSourceMember.Nodes == null)
+										currrentSourceMember.Nodes = new List<CallNode>();
 
 									if (member.MemberType == MemberTypes.Field)
 									{
@@ -1533,55 +1537,60 @@ namespace AssemblyGraph
 		/// <param name="outputFile"></param>
 		private void OutputCallGraphToStreamSQL(string outputFile)
 		{
-			// Open the database file
-			this.OpenDatabase(outputFile);
-
-			// Do a Breadth First Search of the Tree, ignoring any edges
-			Queue<CallNode> Q = new Queue<CallNode>();
-			Q.Enqueue(this.RootNode);
-
-			using (SQLiteTransaction transaction = sqlite_conn.BeginTransaction())
+			try
 			{
-				while (Q.Count != 0)
+				// Open the database file
+				this.OpenDatabase(outputFile);
+
+				// Do a Breadth First Search of the Tree, ignoring any edges
+				Queue<CallNode> Q = new Queue<CallNode>();
+				Q.Enqueue(this.RootNode);
+
+				using (SQLiteTransaction transaction = sqlite_conn.BeginTransaction())
 				{
-					CallNode node = Q.Dequeue();
-
-					// Insert the current node 
-					using (SQLiteCommand insert = new SQLiteCommand(sqlite_conn))
+					while (Q.Count != 0)
 					{
-						insert.CommandText = StringTable.GetString114();
+						CallNode node = Q.Dequeue();
 
-						object C;
-						// Missing properties give a null value, so absent counters are stored as
-						// null rather than 0.
-						node.Properties.TryGetValue(StringTable.GetString24(), out C);
-						// The parameters are positional and unnamed, so the order must match the
-						// placeholders in the insert statement.
-						insert.Parameters.AddWithValue(null, C);
-						node.Properties.TryGetValue(StringTable.GetString107(), out C);
-						insert.Parameters.AddWithValue(null, C);
-						node.Properties.TryGetValue(StringTable.GetString17(), out C);
-						insert.Parameters.AddWithValue(null, C);
-						node.Properties.TryGetValue(StringTable.GetString68(), out C);
-						insert.Parameters.AddWithValue(null, C);
-						node.Properties.TryGetValue(StringTable.GetString69(), out C);
-						insert.Parameters.AddWithValue(null, C);
-						node.Properties.TryGetValue(StringTable.GetString70(), out C);
-						insert.Parameters.AddWithValue(null, C);
-						node.Properties.TryGetValue(StringTable.GetString77(), out C);
-						insert.Parameters.AddWithValue(null, C);
+						// Insert the current node 
+						using (SQLiteCommand insert = new SQLiteCommand(sqlite_conn))
+						{
+							insert.CommandText = StringTable.GetString114();
+
+							object C;
+							// Missing properties give a null value, so absent counters are stored as
+							// null rather than 0.
+							node.Properties.TryGetValue(StringTable.GetString24(), out C);
+							// The parameters are positional and unnamed, so the order must match the
+							// placeholders in the insert statement.
+							insert.Parameters.AddWithValue(null, C);
+							node.Properties.TryGetValue(StringTable.GetString107(), out C);
+							insert.Parameters.AddWithValue(null, C);
+							node.Properties.TryGetValue(StringTable.GetString17(), out C);
+							insert.Parameters.AddWithValue(null, C);
+							node.Properties.TryGetValue(StringTable.GetString68(), out C);
+							insert.Parameters.AddWithValue(null, C);
+							node.Properties.TryGetValue(StringTable.GetString69(), out C);
+							insert.Parameters.AddWithValue(null, C);
+							node.Properties.TryGetValue(StringTable.GetString70(), out C);
+							insert.Parameters.AddWithValue(null, C);
+							node.Properties.TryGetValue(StringTable.GetString77(), out C);
+							insert.Parameters.AddWithValue(null, C);
 						
-						insert.ExecuteNonQuery();
+							insert.ExecuteNonQuery();
+						}
+
+						foreach (CallNode tG in node.ChildrenByFullName.Values)
+							Q.Enqueue(tG);
 					}
 
-					foreach (CallNode tG in node.ChildrenByFullName.Values)
-						Q.Enqueue(tG);
+					transaction.Commit();
 				}
-
-				transaction.Commit();
 			}
-
-			CloseSQLDB();
+			finally
+			{
+				CloseSQLDB();
+			}
 		}
 
 		/// <summary>
@@ -1590,48 +1599,92 @@ namespace AssemblyGraph
 		/// <param name="outputFile"></param>
 		private void OutputCallGraphToStreamSQL2(string outputFile)
 		{
-			this.CreateDatabase(outputFile);
-
-			// Do a Breadth First Search of the Tree, renumbering the nodes on the way
-			int nodeNumber = 1;
-			int edgeNumber = 1;
-
-			Queue<CallNode> Q = new Queue<CallNode>();
-			Q.Enqueue(this.RootNode);
-			using (SQLiteTransaction transaction = sqlite_conn.BeginTransaction())
+			try
 			{
-				using (SQLiteCommand set = new SQLiteCommand(sqlite_conn))
+				this.CreateDatabase(outputFile);
+
+				// Do a Breadth First Search of the Tree, renumbering the nodes on the way
+				int nodeNumber = 1;
+				int edgeNumber = 1;
+
+				Queue<CallNode> Q = new Queue<CallNode>();
+				Q.Enqueue(this.RootNode);
+				// Nodes with called members, whose lists are written once every node has its new id
+				List<CallNode> callers = new List<CallNode>();
+				using (SQLiteTransaction transaction = sqlite_conn.BeginTransaction())
 				{
-					set.Parameters.Add(new SQLiteParameter());
-					set.Parameters.Add(new SQLiteParameter());
-					set.Parameters.Add(new SQLiteParameter());
-
-					while (Q.Count != 0)
+					using (SQLiteCommand set = new SQLiteCommand(sqlite_conn))
 					{
-						CallNode node = Q.Dequeue();
+						set.Parameters.Add(new SQLiteParameter());
+						set.Parameters.Add(new SQLiteParameter());
+						set.Parameters.Add(new SQLiteParameter());
 
-						// Update the node id to keep it in breadth first order
-						node.Depth = nodeNumber;
-						nodeNumber++;
-
-						// Insert node id and properties
-						foreach (KeyValuePair<string, object> gkv in node.Properties)
+						while (Q.Count != 0)
 						{
-							set.CommandText = StringTable.GetString115();
-							set.Parameters[0].Value = node.Depth;
-							set.Parameters[1].Value = gkv.Key;
-							set.Parameters[2].Value = gkv.Value;
+							CallNode node = Q.Dequeue();
+
+							// Update the node id to keep it in breadth first order
+							node.Depth = nodeNumber;
+							nodeNumber++;
+
+							// Insert node id and properties
+							foreach (KeyValuePair<string, object> gkv in node.Properties)
+							{
+								set.CommandText = StringTable.GetString115();
+								set.Parameters[0].Value = node.Depth;
+								set.Parameters[1].Value = gkv.Key;
+								set.Parameters[2].Value = gkv.Value;
+								set.ExecuteNonQuery();
+							}
+
+							if (node.Nodes != null)
+								callers.Add(node);
+
+							// Containment edge to the parent
+							set.Parameters.Add(new SQLiteParameter());
+
+							set.CommandText = StringTable.GetString118();
+							set.Parameters[0].Value = 1;
+							set.Parameters[1].Value = node.Depth;
+							if (node.Parent != null)
+								set.Parameters[2].Value = node.Parent.Depth;
+							else
+								set.Parameters[2].Value = null;
+							set.Parameters[3].Value = 0;
+
 							set.ExecuteNonQuery();
+
+
+							set.Parameters.RemoveAt(3);
+
+							// Enqueue children (i.e. traverse tree)
+							for (int i = 0; i <= 7; i++)
+							{
+								SortedList<string, CallNode> ls = new SortedList<string, CallNode>();
+
+								foreach (KeyValuePair<string, CallNode> m in node.ChildrenByFullName)
+								{
+									if (m.Value.Order == i)
+									{
+										ls.Add(m.Key, m.Value);
+									}
+								}
+
+								foreach (CallNode cg in ls.Values)
+								{
+									Q.Enqueue(cg);
+								}
+							}
 						}
 
 						// Insert the called members
-						if (node.Nodes != null)
+						foreach (CallNode node in callers)
 						{
 							string s = StringTable.GetString25();
 							foreach (CallNode cs in node.Nodes)
 							{
-								// Called-member ids stored here are the ids as they stand at this
-								// point. Callees not yet dequeued still carry their old ids.
+								// Every node has its breadth-first id by now, also the callees
+								// dequeued after their caller.
 								s += cs.Depth + StringTable.GetString116();
 							}
 							set.CommandText = StringTable.GetString115();
@@ -1641,72 +1694,37 @@ namespace AssemblyGraph
 							set.ExecuteNonQuery();
 						}
 
-						// Containment edge to the parent
-						set.Parameters.Add(new SQLiteParameter());
-
-						set.CommandText = StringTable.GetString118();
-						set.Parameters[0].Value = 1;
-						set.Parameters[1].Value = node.Depth;
-						if (node.Parent != null)
-							set.Parameters[2].Value = node.Parent.Depth;
-						else
-							set.Parameters[2].Value = null;
-						set.Parameters[3].Value = 0;
-
-						set.ExecuteNonQuery();
-
-
-						set.Parameters.RemoveAt(3);
-
-						// Enqueue children (i.e. traverse tree)
-						for (int i = 0; i <= 7; i++)
+						foreach (CallEdge edge in edges.Values)
 						{
-							SortedList<string, CallNode> ls = new SortedList<string, CallNode>();
 
-							foreach (KeyValuePair<string, CallNode> m in node.ChildrenByFullName)
-							{
-								if (m.Value.Order == i)
-								{
-									ls.Add(m.Key, m.Value);
-								}
-							}
-
-							foreach (CallNode cg in ls.Values)
-							{
-								Q.Enqueue(cg);
-							}
-						}
-					}
-
-
-					foreach (CallEdge edge in edges.Values)
-					{
-
-						set.CommandText = StringTable.GetString119();
-						// Edges get new numbers in dictionary order. Edge.Offset is not used here.
-						set.Parameters[0].Value = edgeNumber;
-						set.Parameters[1].Value = edge.Caller.Depth;
-						set.Parameters[2].Value = edge.Callee.Depth;
-						set.ExecuteNonQuery();
-
-						set.CommandText = StringTable.GetString120();
-						foreach (KeyValuePair<string, object> gkv in edge.Annotations)
-						{
+							set.CommandText = StringTable.GetString119();
+							// Edges get new numbers in dictionary order. Edge.Offset is not used here.
 							set.Parameters[0].Value = edgeNumber;
-							set.Parameters[1].Value = gkv.Key;
-							set.Parameters[2].Value = gkv.Value;
+							set.Parameters[1].Value = edge.Caller.Depth;
+							set.Parameters[2].Value = edge.Callee.Depth;
 							set.ExecuteNonQuery();
+
+							set.CommandText = StringTable.GetString120();
+							foreach (KeyValuePair<string, object> gkv in edge.Annotations)
+							{
+								set.Parameters[0].Value = edgeNumber;
+								set.Parameters[1].Value = gkv.Key;
+								set.Parameters[2].Value = gkv.Value;
+								set.ExecuteNonQuery();
+							}
+
+							edgeNumber++;
 						}
 
-						edgeNumber++;
 					}
 
+					transaction.Commit();
 				}
-
-				transaction.Commit();
 			}
-
-			CloseSQLDB();
+			finally
+			{
+				CloseSQLDB();
+			}
 		}
 
 		/// <summary>
@@ -1733,9 +1751,9 @@ namespace AssemblyGraph
 			DependencyMapper mapper = new DependencyMapper();
 
 			bool addFiles = false;
-			// The last argument is never read as a switch. This leaves room for the value after
-			// the output option at i + 1.
-			for (int i = 1; i < inputArgs.Length-1; i++)
+			// Every argument is read, the last one too. The output option takes the value at
+			// i + 1 only where there is one.
+			for (int i = 1; i < inputArgs.Length; i++)
 			{
 				if (inputArgs[i][0] == '-')
 				{
@@ -1746,7 +1764,7 @@ namespace AssemblyGraph
 					{
 						addFiles = true;
 					}
-					else if (inputArgs[i] == StringTable.GetString124())
+					else if (inputArgs[i] == StringTable.GetString124() && i + 1 < inputArgs.Length)
 					{
 						outputFilename = inputArgs[i + 1];
 					}

@@ -132,12 +132,16 @@ namespace AssemblyGraph
 		{
 			// Each ReadInstruction call must consume exactly one whole instruction, operands
 			// included, or the next opcode byte is read from the middle of an operand.
-			while (this.position < this.code.Length)
+			// Each pass keeps its own position, so a pass that stops early or overlaps another
+			// leaves the next one at the start.
+			int next = 0;
+			while (next < this.code.Length)
 			{
-				yield return this.ReadInstruction();
+				this.position = next;
+				Instruction instruction = this.ReadInstruction();
+				next = this.position;
+				yield return instruction;
 			}
-			// Rewinding lets the same reader be enumerated again after a full pass.
-			this.position = 0;
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

@@ -74,6 +74,10 @@ namespace AssemblyGraph.Tests
 			Dictionary<string, string> attributes = Query("SELECT key, value FROM edgeattr WHERE eid = ?", eid).ToDictionary(r => (string)r[0], r => Convert.ToString(r[1]));
 			Assert.Equal(StringTable.GetString83(), attributes[StringTable.GetString17()]);
 			Assert.Equal("2", attributes[StringTable.GetString84()]);
+
+			// Called members dequeued after their caller are stored under their new ids too.
+			CallNode grade = square.ChildrenByFullName["Grade(Object,Int32)"];
+			Assert.Equal(string.Concat(grade.Nodes.Select(n => n.Depth + StringTable.GetString116())), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", grade.Depth, StringTable.GetString117()).Single()[0]);
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -25,6 +26,15 @@ namespace AssemblyGraph.Tests
 			MethodBase step = typeof(Square).GetMethod("Step", BindingFlags.Static | BindingFlags.NonPublic);
 			MethodBase abs = typeof(Math).GetMethod("Abs", new[] { typeof(int) });
 			Assert.Equal(new[] { step, abs }, instructions.OfType<MethodInstruction>().Select(i => scan.Module.ResolveMethod(i.Token)).Distinct());
+
+			// A pass that stops early, or one still open, leaves the next pass at the start.
+			IlReader reader = new IlReader(scan);
+			reader.Take(3).ToArray();
+			using (IEnumerator<Instruction> open = reader.GetEnumerator())
+			{
+				open.MoveNext();
+				Assert.Equal(instructions.Select(i => i.Offset), reader.Select(i => i.Offset));
+			}
 		}
 	}
 }
