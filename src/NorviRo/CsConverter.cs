@@ -141,12 +141,12 @@ namespace NorviRo
                 if (tmpname.StartsWith("set_") || tmpname.StartsWith("get_"))
                     tmpname = tmpname.Substring(4);
                 TNode tmpnode = node;
-                // The full identifier is built by walking up the parents until a module or
-                // assembly is reached. A method Run in class Job in namespace App becomes
+                // The full identifier is built by walking up the parents until a module, an assembly
+                // or the root is reached. A method Run in class Job in namespace App becomes
                 // "App.Job.Run". When namespaces are not equalized, each namespace segment is a
                 // separate node, so a.b.Job.Run is built from four parts. get_ and set_ are
                 // removed from the member's own name only.
-                while (tmpnode.m_Parent != null && tmpnode.m_Parent.m_Attributes["type"].ToString() != "Module" && tmpnode.m_Parent.m_Attributes["type"].ToString() != "Assembly")
+                while (tmpnode.m_Parent != m_Root && tmpnode.m_Parent.m_Attributes["type"].ToString() != "Module" && tmpnode.m_Parent.m_Attributes["type"].ToString() != "Assembly")
                 {
                     tmpnode = tmpnode.m_Parent;
                     tmpname = tmpnode.m_Identifier + Type.Delimiter + tmpname;
@@ -961,10 +961,11 @@ namespace NorviRo
                                 TNode tonode = getMemberNode(mi);
                                 if (tonode == null)
                                     continue;
-                                // The reference list is reset each time a member's body is
-                                // scanned. Nodes that are never scanned keep a null list, so no
-                                // references are written for them.
-                                tonode.m_MethodBodyReferences = new List<TNode>();
+                                // Members that map to one node, such as both accessors of a
+                                // property, share one reference list. Nodes that are never
+                                // scanned keep a null list, so no references are written for them.
+                                if (tonode.m_MethodBodyReferences == null)
+                                    tonode.m_MethodBodyReferences = new List<TNode>();
 
                                 if (mi.MemberType == MemberTypes.Field)
                                 {
@@ -1188,6 +1189,7 @@ namespace NorviRo
             int eid = 1;
             Queue<TNode> stack = new Queue<TNode>();
             stack.Enqueue(m_Root);
+            List<TNode> referencing = new List<TNode>();
 
             using (SQLiteTransaction tra = myconnection.BeginTransaction())
             using (SQLiteCommand command = new SQLiteCommand(myconnection))
@@ -1202,8 +1204,8 @@ namespace NorviRo
                 {
                     TNode node = stack.Dequeue();
                     // Node ids are reassigned here in breadth-first order, overwriting the ids
-                    // given by addNode. Edge rows are written only after every node has been
-                    // dequeued, so they carry the new ids of both endpoints.
+                    // given by addNode. Reference lists and edge rows are written only after every
+                    // node has been dequeued, so they carry the new ids.
                     node.m_Id = nid;
                     nid++;
                     foreach (KeyValuePair<String, Object> pair in node.m_Attributes)
@@ -1215,19 +1217,7 @@ namespace NorviRo
                         command.ExecuteNonQuery();
                     }
                     if (node.m_MethodBodyReferences != null)
-                    {
-                        String s = "";
-                        foreach (TNode rn in node.m_MethodBodyReferences)
-                        {
-                            s += rn.m_Id + ";";
-                        }
-                        command.CommandText = "INSERT INTO nodeattr (nid, key, value) VALUES (?,?,?)";
-                        command.Parameters[0].Value = node.m_Id;
-                        command.Parameters[1].Value = "_nodereferences";
-                        command.Parameters[2].Value = s;
-                        command.ExecuteNonQuery();
-
-                    }
+                        referencing.Add(node);
                     // The hierarchy insert binds four values while every other statement binds
                     // three. The extra parameter exists only for this one statement and is removed
                     // right after it executes.
@@ -1262,6 +1252,21 @@ namespace NorviRo
                             stack.Enqueue(snode);
                         }
                     }
+                }
+
+                foreach (TNode node in referencing)
+                {
+                    String s = "";
+                    foreach (TNode rn in node.m_MethodBodyReferences)
+                    {
+                        s += rn.m_Id + ";";
+                    }
+                    command.CommandText = "INSERT INTO nodeattr (nid, key, value) VALUES (?,?,?)";
+                    command.Parameters[0].Value = node.m_Id;
+                    command.Parameters[1].Value = "_nodereferences";
+                    command.Parameters[2].Value = s;
+                    command.ExecuteNonQuery();
+
                 }
 
                 foreach (TEdge anEdge in m_Edges.Values)
@@ -1301,9 +1306,9 @@ namespace NorviRo
             String output = "";
             CsConverter converter = new CsConverter();
             bool fileParameter = false;
-            // The loop stops one argument early so that args[i + 1] always exists for -o. The
-            // final argument is never read as an option or an input path.
-            for (int i = 1; i < args.Length - 1; i++)
+            // Every argument is read, the final one too; -o takes args[i + 1] only where it
+            // exists.
+            for (int i = 1; i < args.Length; i++)
             {
                 if (args[i][0] == '-')
                 {
@@ -1315,7 +1320,7 @@ namespace NorviRo
                     {
                         fileParameter = true;
                     }
-                    else if (args[i] == "-o")
+                    else if (args[i] == "-o" && i + 1 < args.Length)
                     {
                         output = args[i + 1];
                     }
@@ -1341,11 +1346,12 @@ namespace NorviRo
                 {
                     String path = args[i];
                     // The path is split at the last backslash into a directory and a wildcard
-                    // pattern, so "bin\*.dll" lists every dll in bin.
+                    // pattern, so "bin\*.dll" lists every dll in bin, and "*.dll" those in the
+                    // working directory.
                     int p = path.LastIndexOf('\\') + 1;
                     String dir = path.Substring(0, p);
                     String s = path.Substring(p, path.Length - p);
-                    String[] assemblies = Directory.GetFiles(dir, s);
+                    String[] assemblies = Directory.GetFiles(dir.Length > 0 ? dir : ".", s);
                     foreach (String assembly in assemblies)
                         converter.m_AssemblyList.Add(Path.GetFullPath(assembly));
                 }
