@@ -66,7 +66,7 @@ namespace AssemblyGraph
 		public Dictionary<KeyValuePair<CallNode, CallNode>, CallEdge> edges = new Dictionary<KeyValuePair<CallNode, CallNode>, CallEdge>();
 
 		/// <summary>
-		/// Maps node id (CallNode.Depth) to node. The flat export renumbers Depth, so after that
+		/// Maps node id (CallNode.Id) to node. The flat export renumbers the ids, so after that
 		/// export this map no longer matches the ids.
 		/// </summary>
 		public Dictionary<Int32, CallNode> nodesById = new Dictionary<Int32, CallNode>();
@@ -214,8 +214,8 @@ namespace AssemblyGraph
 		{
 			// Create new node
 			CallNode node = new CallNode(Name, FullUnqualifiedName, Parent, SortVal);
-			// Depth holds the node id, not the tree depth. Exports write it as the node key.
-			node.Depth = NodeCount;
+			// Exports write the node id as the node key.
+			node.Id = NodeCount;
 			node.Properties[StringTable.GetString16()] = IsExplicit;
 
 			// Set the nodes main type
@@ -253,7 +253,7 @@ namespace AssemblyGraph
 			}
 
 			// Add to dictionaries and counter
-			nodesById[node.Depth] = node;
+			nodesById[node.Id] = node;
 			NodeCount = NodeCount + 1;
 
 			return node;
@@ -354,15 +354,15 @@ namespace AssemblyGraph
 				edge = new CallEdge(SourceMember, TargetMember);
 				// Edge ids come from EdgeCount, starting at 1, in the order edges are first
 				// created.
-				edge.Offset = EdgeCount;
+				edge.Id = EdgeCount;
 				EdgeCount++;
 				edges[EdgeKey] = edge;
 				
-				edgesById[edge.Offset] = edge;
+				edgesById[edge.Id] = edge;
 				// The source-grouping list is created lazily on the first edge from that node.
-				if (!edgesBySource.ContainsKey(SourceMember.Depth))
-					edgesBySource[SourceMember.Depth] = new List<CallEdge>();
-				edgesBySource[SourceMember.Depth].Add(edge);
+				if (!edgesBySource.ContainsKey(SourceMember.Id))
+					edgesBySource[SourceMember.Id] = new List<CallEdge>();
+				edgesBySource[SourceMember.Id].Add(edge);
 			}
 
 			return edges[EdgeKey];
@@ -1435,7 +1435,7 @@ namespace AssemblyGraph
 
 					// Output a record for this node
 					writer.WriteStartElement(StringTable.GetString100());
-					writer.WriteAttributeString(StringTable.GetString101(), node.Depth.ToString());
+					writer.WriteAttributeString(StringTable.GetString101(), node.Id.ToString());
 
 					foreach (KeyValuePair<string, object> gkv in node.Properties)
 					{
@@ -1454,7 +1454,7 @@ namespace AssemblyGraph
 						{
 							// Called-member ids are written as a separated list. Duplicates stay
 							// because the list keeps one entry per call site.
-							writer.WriteString(cs.Depth.ToString() + StringTable.GetString55());
+							writer.WriteString(cs.Id.ToString() + StringTable.GetString55());
 						}
 						writer.WriteEndElement();
 					}
@@ -1479,7 +1479,7 @@ namespace AssemblyGraph
 							Q.Enqueue(cg);
 							// Containment edges are collected during the walk, one per parent and
 							// child pair, and written after all the nodes.
-							edgeList.Add(new KeyValuePair<int, int>(node.Depth, cg.Depth));
+							edgeList.Add(new KeyValuePair<int, int>(node.Id, cg.Id));
 						}
 					}
 				}
@@ -1506,9 +1506,9 @@ namespace AssemblyGraph
 				foreach (CallEdge edge in edges.Values)
 				{
 					writer.WriteStartElement(StringTable.GetString109());
-					writer.WriteAttributeString(StringTable.GetString113(), edge.Offset.ToString());
-					writer.WriteAttributeString(StringTable.GetString110(), edge.Caller.Depth.ToString());
-					writer.WriteAttributeString(StringTable.GetString111(), edge.Callee.Depth.ToString());
+					writer.WriteAttributeString(StringTable.GetString113(), edge.Id.ToString());
+					writer.WriteAttributeString(StringTable.GetString110(), edge.Caller.Id.ToString());
+					writer.WriteAttributeString(StringTable.GetString111(), edge.Callee.Id.ToString());
 
 					foreach (KeyValuePair<string, object> gkv in edge.Annotations)
 					{
@@ -1624,14 +1624,14 @@ namespace AssemblyGraph
 							CallNode node = Q.Dequeue();
 
 							// Update the node id to keep it in breadth first order
-							node.Depth = nodeNumber;
+							node.Id = nodeNumber;
 							nodeNumber++;
 
 							// Insert node id and properties
 							foreach (KeyValuePair<string, object> gkv in node.Properties)
 							{
 								set.CommandText = StringTable.GetString115();
-								set.Parameters[0].Value = node.Depth;
+								set.Parameters[0].Value = node.Id;
 								set.Parameters[1].Value = gkv.Key;
 								set.Parameters[2].Value = gkv.Value;
 								set.ExecuteNonQuery();
@@ -1645,9 +1645,9 @@ namespace AssemblyGraph
 
 							set.CommandText = StringTable.GetString118();
 							set.Parameters[0].Value = 1;
-							set.Parameters[1].Value = node.Depth;
+							set.Parameters[1].Value = node.Id;
 							if (node.Parent != null)
-								set.Parameters[2].Value = node.Parent.Depth;
+								set.Parameters[2].Value = node.Parent.Id;
 							else
 								set.Parameters[2].Value = null;
 							set.Parameters[3].Value = 0;
@@ -1685,10 +1685,10 @@ namespace AssemblyGraph
 							{
 								// Every node has its breadth-first id by now, also the callees
 								// dequeued after their caller.
-								s += cs.Depth + StringTable.GetString116();
+								s += cs.Id + StringTable.GetString116();
 							}
 							set.CommandText = StringTable.GetString115();
-							set.Parameters[0].Value = node.Depth;
+							set.Parameters[0].Value = node.Id;
 							set.Parameters[1].Value = StringTable.GetString117();
 							set.Parameters[2].Value = s;
 							set.ExecuteNonQuery();
@@ -1698,10 +1698,10 @@ namespace AssemblyGraph
 						{
 
 							set.CommandText = StringTable.GetString119();
-							// Edges get new numbers in dictionary order. Edge.Offset is not used here.
+							// Edges get new numbers in dictionary order. Edge.Id is not used here.
 							set.Parameters[0].Value = edgeNumber;
-							set.Parameters[1].Value = edge.Caller.Depth;
-							set.Parameters[2].Value = edge.Callee.Depth;
+							set.Parameters[1].Value = edge.Caller.Id;
+							set.Parameters[2].Value = edge.Callee.Id;
 							set.ExecuteNonQuery();
 
 							set.CommandText = StringTable.GetString120();

@@ -5,11 +5,11 @@ using System.Data.SQLite;
 namespace AssemblyGraph
 {
     /// <summary>
-    /// Offset stays 0 unless a caller sets it.
+    /// Id stays 0 unless a caller sets it.
     /// </summary>
     public class CallEdge
     {
-        public int Offset;
+        public int Id;
         public CallNode Caller;
         public CallNode Callee;
         public Dictionary<string, object> Annotations = new Dictionary<string, object>();
@@ -25,7 +25,7 @@ namespace AssemblyGraph
 	{
 		public string FullName;
 		public string Name;
-		public int Depth;
+		public int Id;
 		public CallNode Parent;
 		public string Signature = "";
 		public Dictionary<string, CallNode> ChildrenByFullName = new Dictionary<string, CallNode>();

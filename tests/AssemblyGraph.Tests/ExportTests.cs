@@ -65,19 +65,19 @@ namespace AssemblyGraph.Tests
 			Assert.Null(hierarchy[0][1]);
 			for (int i = 2; i < hierarchy.Count; i++)
 				Assert.InRange((long)hierarchy[i][1], (long)hierarchy[i - 1][1], (long)hierarchy[i][0] - 1);
-			Assert.Equal(1, mapper.RootNode.Depth);
+			Assert.Equal(1, mapper.RootNode.Id);
 
 			CallNode twice = square.ChildrenByFullName["Twice(Box`1)"], step = square.ChildrenByFullName["Step(Int64)"];
-			Assert.Equal(Analysis.Id(twice), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", twice.Depth, StringTable.GetString24()).Single()[0]);
+			Assert.Equal(Analysis.Id(twice), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", twice.Id, StringTable.GetString24()).Single()[0]);
 			Assert.Equal(mapper.edges.Count, Query("SELECT eid FROM edges").Count);
-			object eid = Query("SELECT eid FROM edges WHERE fromnid = ? AND tonid = ?", twice.Depth, step.Depth).Single()[0];
+			object eid = Query("SELECT eid FROM edges WHERE fromnid = ? AND tonid = ?", twice.Id, step.Id).Single()[0];
 			Dictionary<string, string> attributes = Query("SELECT key, value FROM edgeattr WHERE eid = ?", eid).ToDictionary(r => (string)r[0], r => Convert.ToString(r[1]));
 			Assert.Equal(StringTable.GetString83(), attributes[StringTable.GetString17()]);
 			Assert.Equal("2", attributes[StringTable.GetString84()]);
 
 			// Called members dequeued after their caller are stored under their new ids too.
 			CallNode grade = square.ChildrenByFullName["Grade(Object,Int32)"];
-			Assert.Equal(string.Concat(grade.Nodes.Select(n => n.Depth + StringTable.GetString116())), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", grade.Depth, StringTable.GetString117()).Single()[0]);
+			Assert.Equal(string.Concat(grade.Nodes.Select(n => n.Id + StringTable.GetString116())), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", grade.Id, StringTable.GetString117()).Single()[0]);
 		}
 
 		[Fact]
@@ -107,7 +107,7 @@ namespace AssemblyGraph.Tests
 			Assert.Equal(mapper.nodesById.Count - 1, hierarchy.ChildNodes.Count);
 			XmlElement edges = (XmlElement)document.GetElementsByTagName(StringTable.GetString112())[0];
 			Assert.Equal(mapper.edges.Count, edges.ChildNodes.Count);
-			Assert.Contains(edges.ChildNodes.Cast<XmlElement>(), e => e.GetAttribute(StringTable.GetString110()) == square.Depth.ToString() && e.GetAttribute(StringTable.GetString111()) == square.Parent.ChildrenByFullName["Shape"].Depth.ToString());
+			Assert.Contains(edges.ChildNodes.Cast<XmlElement>(), e => e.GetAttribute(StringTable.GetString110()) == square.Id.ToString() && e.GetAttribute(StringTable.GetString111()) == square.Parent.ChildrenByFullName["Shape"].Id.ToString());
 		}
 	}
 }
