@@ -832,9 +832,9 @@ namespace AssemblyGraph
 			}
 
 			// There is a 1 to n mapping from member names to members, so the IL size is summed once per member name
-			if (!TreeMember.References.ContainsKey(MemberName))
+			if (!TreeMember.OriginalNameChildren.ContainsKey(MemberName))
 			{
-				TreeMember.References.Add(MemberName, null);
+				TreeMember.OriginalNameChildren.Add(MemberName, null);
 				CallNode NrTreeMember = TreeMember.ChildrenByFullName[MemberName];
 				if (member is System.Reflection.MethodBase)
 				{
@@ -1020,7 +1020,7 @@ namespace AssemblyGraph
 						return;
 
 					// Add the method call to sources
-					currrentSourceMember.Nodes.Add(newTarget);
+					currrentSourceMember.MethodBodyReferences.Add(newTarget);
 
 					// Add the new edge
 					CallEdge newEdge = AddEdge(currrentSourceMember, newTarget);
@@ -1135,7 +1135,7 @@ namespace AssemblyGraph
 
 					if (newTarget == null)
 						return;
-					currrentSourceMember.Nodes.Add(newTarget);
+					currrentSourceMember.MethodBodyReferences.Add(newTarget);
 
 					// A field that refers to its own node gets no edge and no incoming count.
 					if (currrentSourceMember != newTarget)
@@ -1322,8 +1322,8 @@ namespace AssemblyGraph
 										continue;
 									// Members that map to one node, such as both accessors of a
 									// property, share one called-member list.
-									if (currrentSourceMember.Nodes == null)
-										currrentSourceMember.Nodes = new List<CallNode>();
+									if (currrentSourceMember.MethodBodyReferences == null)
+										currrentSourceMember.MethodBodyReferences = new List<CallNode>();
 
 									if (member.MemberType == MemberTypes.Field)
 									{
@@ -1447,10 +1447,10 @@ namespace AssemblyGraph
 							writer.WriteEndElement();
 						}
 					}
-					if (node.Nodes != null)
+					if (node.MethodBodyReferences != null)
 					{
 						writer.WriteStartElement(StringTable.GetString105());
-						foreach (CallNode cs in node.Nodes)
+						foreach (CallNode cs in node.MethodBodyReferences)
 						{
 							// Called-member ids are written as a separated list. Duplicates stay
 							// because the list keeps one entry per call site.
@@ -1637,7 +1637,7 @@ namespace AssemblyGraph
 								set.ExecuteNonQuery();
 							}
 
-							if (node.Nodes != null)
+							if (node.MethodBodyReferences != null)
 								callers.Add(node);
 
 							// Containment edge to the parent
@@ -1681,7 +1681,7 @@ namespace AssemblyGraph
 						foreach (CallNode node in callers)
 						{
 							string s = StringTable.GetString25();
-							foreach (CallNode cs in node.Nodes)
+							foreach (CallNode cs in node.MethodBodyReferences)
 							{
 								// Every node has its breadth-first id by now, also the callees
 								// dequeued after their caller.

@@ -29,10 +29,10 @@ namespace AssemblyGraph
 		public CallNode Parent;
 		public string Signature = "";
 		public Dictionary<string, CallNode> ChildrenByFullName = new Dictionary<string, CallNode>();
-		public Dictionary<string, CallNode> References = new Dictionary<string, CallNode>();
+		public Dictionary<string, CallNode> OriginalNameChildren = new Dictionary<string, CallNode>();
 		public Dictionary<string, object> Properties = new Dictionary<string, object>();
 		public int Order;
-		public List<CallNode> Nodes;
+		public List<CallNode> MethodBodyReferences;
 		public CallNode(string fullName, string name, CallNode parent, int order)
 		{
 			this.FullName = fullName;

@@ -77,7 +77,7 @@ namespace AssemblyGraph.Tests
 
 			// Called members dequeued after their caller are stored under their new ids too.
 			CallNode grade = square.ChildrenByFullName["Grade(Object,Int32)"];
-			Assert.Equal(string.Concat(grade.Nodes.Select(n => n.Id + StringTable.GetString116())), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", grade.Id, StringTable.GetString117()).Single()[0]);
+			Assert.Equal(string.Concat(grade.MethodBodyReferences.Select(n => n.Id + StringTable.GetString116())), Query("SELECT value FROM nodeattr WHERE nid = ? AND key = ?", grade.Id, StringTable.GetString117()).Single()[0]);
 		}
 
 		[Fact]
