@@ -204,16 +204,16 @@ namespace AssemblyGraph
 		/// Main function used to add a node to the data model.
 		/// </summary>
 		/// <param name="NodeType">Type of node I.E. assembly, module, namespace, type or member</param>
+		/// <param name="FullName">Full name of node, which keys it under its parent</param>
 		/// <param name="Name">Name of node</param>
-		/// <param name="FullUnqualifiedName">Full Unqualified Name of node</param>
 		/// <param name="Parent">Parent node</param>
 		/// <param name="SortVal">SortVal determines the order of the node among its siblings</param>
 		/// <param name="IsExplicit">Whether the node belongs to an explicitly loaded assembly</param>
 		/// <returns>Returns the new node</returns>
-		public CallNode AddNode(string NodeType, string Name, string FullUnqualifiedName, CallNode Parent, int SortVal, bool IsExplicit)
+		public CallNode AddNode(string NodeType, string FullName, string Name, CallNode Parent, int SortVal, bool IsExplicit)
 		{
 			// Create new node
-			CallNode node = new CallNode(Name, FullUnqualifiedName, Parent, SortVal);
+			CallNode node = new CallNode(FullName, Name, Parent, SortVal);
 			// Exports write the node id as the node key.
 			node.Id = NodeCount;
 			node.Properties[StringTable.GetString16()] = IsExplicit;
