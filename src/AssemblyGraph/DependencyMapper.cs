@@ -52,7 +52,7 @@ namespace AssemblyGraph
 		/// <summary>
 		/// Toggle to determine whether the graph is written as one database row per node. Defaults to false
 		/// </summary>
-		public Boolean UseTransactionalExport = false;
+		public Boolean UseCanonicalExport = false;
 
 		/// <summary>
 		/// Root node that everything is put under
@@ -1535,7 +1535,7 @@ namespace AssemblyGraph
 		/// Output the nodes to a SQLite database, one row per node 
 		/// </summary>
 		/// <param name="outputFile"></param>
-		private void OutputCallGraphToStreamSQL(string outputFile)
+		private void OutputCallGraphToCanonicalSQL(string outputFile)
 		{
 			try
 			{
@@ -1597,7 +1597,7 @@ namespace AssemblyGraph
 		/// Output the nodes, their properties and the edges to a new SQLite database 
 		/// </summary>
 		/// <param name="outputFile"></param>
-		private void OutputCallGraphToStreamSQL2(string outputFile)
+		private void OutputCallGraphToFlatSQL(string outputFile)
 		{
 			try
 			{
@@ -1783,7 +1783,7 @@ namespace AssemblyGraph
 					else if (inputArgs[i] == StringTable.GetString128())
 					{
 						mapper.UseFlatExport = false;
-						mapper.UseTransactionalExport = true;
+						mapper.UseCanonicalExport = true;
 					}
 				}
 				else if (addFiles)
@@ -1846,11 +1846,11 @@ namespace AssemblyGraph
 				// when both export toggles are turned off.
 				if (mapper.UseFlatExport)
 				{
-					mapper.OutputCallGraphToStreamSQL2(outputFilename);
+					mapper.OutputCallGraphToFlatSQL(outputFilename);
 				}
-				else if (mapper.UseTransactionalExport)
+				else if (mapper.UseCanonicalExport)
 				{
-					mapper.OutputCallGraphToStreamSQL(outputFilename);
+					mapper.OutputCallGraphToCanonicalSQL(outputFilename);
 				}
 				else
 				{

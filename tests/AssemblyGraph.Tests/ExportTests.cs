@@ -57,7 +57,7 @@ namespace AssemblyGraph.Tests
 		[Fact]
 		public void DefaultExportWritesTablesBreadthFirstIdsAndEdges()
 		{
-			Export("OutputCallGraphToStreamSQL2");
+			Export("OutputCallGraphToFlatSQL");
 
 			Assert.Equal(new[] { "edgeattr", "edges", "hierarchy", "information", "nodeattr" }, Query("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY name").Select(r => (string)r[0]));
 			List<object[]> hierarchy = Query("SELECT nid, parentnid FROM hierarchy ORDER BY nid");
@@ -83,9 +83,9 @@ namespace AssemblyGraph.Tests
 		[Fact]
 		public void CanonicalExportWritesOneRowPerNodeAndReplacesThem()
 		{
-			Export("OutputCallGraphToStreamSQL");
+			Export("OutputCallGraphToCanonicalSQL");
 			int information = Query("SELECT * FROM information").Count;
-			Export("OutputCallGraphToStreamSQL");
+			Export("OutputCallGraphToCanonicalSQL");
 
 			Assert.Equal(mapper.nodesById.Count, Query("SELECT * FROM dotnetimporter").Count);
 			Assert.Equal(2 * information, Query("SELECT * FROM information").Count);
