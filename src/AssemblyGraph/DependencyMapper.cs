@@ -835,7 +835,7 @@ namespace AssemblyGraph
 			if (!TreeMember.OriginalNameChildren.ContainsKey(MemberName))
 			{
 				TreeMember.OriginalNameChildren.Add(MemberName, null);
-				CallNode NrTreeMember = TreeMember.ChildrenByFullName[MemberName];
+				CallNode MemberNode = TreeMember.ChildrenByFullName[MemberName];
 				if (member is System.Reflection.MethodBase)
 				{
 					var mm = member as System.Reflection.MethodBase;
@@ -855,11 +855,11 @@ namespace AssemblyGraph
 						{
 							byte[] il = mb.GetILAsByteArray();
 							int nbytes = il.Length;
-							if (!NrTreeMember.Properties.ContainsKey(StringTable.GetString77()))
-								NrTreeMember.Properties[StringTable.GetString77()] = 0;
+							if (!MemberNode.Properties.ContainsKey(StringTable.GetString77()))
+								MemberNode.Properties[StringTable.GetString77()] = 0;
 							// The IL byte count is summed onto the node. If several members fall
 							// into one key, only the first member seen contributes.
-							NrTreeMember.Properties[StringTable.GetString77()] = (int)NrTreeMember.Properties[StringTable.GetString77()] + nbytes;
+							MemberNode.Properties[StringTable.GetString77()] = (int)MemberNode.Properties[StringTable.GetString77()] + nbytes;
 						}
 					}
 
@@ -912,10 +912,10 @@ namespace AssemblyGraph
 		/// Adds the nodes, connections and statistics for one instruction of a member
 		/// </summary>
 		/// <param name="o"></param>
-		/// <param name="currrentSourceMember"></param>
+		/// <param name="currentSourceMember"></param>
 		/// <param name="member"></param>
 		/// <param name="methodBase"></param>
-		void AddNodesAndConnections(Instruction o, CallNode currrentSourceMember, MemberInfo member, MethodBase methodBase)
+		void AddNodesAndConnections(Instruction o, CallNode currentSourceMember, MemberInfo member, MethodBase methodBase)
 		{
 			//Get the opCode stats
 			try
@@ -926,31 +926,31 @@ namespace AssemblyGraph
 				{
 					if (o.OpCode == OpCodes.Castclass)
 					{
-						if (!currrentSourceMember.Properties.ContainsKey(StringTable.GetString81()))
-							currrentSourceMember.Properties[StringTable.GetString81()] = 0;
-						currrentSourceMember.Properties[StringTable.GetString81()] = (int)currrentSourceMember.Properties[StringTable.GetString81()] + 1;
+						if (!currentSourceMember.Properties.ContainsKey(StringTable.GetString81()))
+							currentSourceMember.Properties[StringTable.GetString81()] = 0;
+						currentSourceMember.Properties[StringTable.GetString81()] = (int)currentSourceMember.Properties[StringTable.GetString81()] + 1;
 					}
 					if (o.OpCode == OpCodes.Throw)
 					{
-						if (!currrentSourceMember.Properties.ContainsKey(StringTable.GetString82()))
-							currrentSourceMember.Properties[StringTable.GetString82()] = 0;
-						currrentSourceMember.Properties[StringTable.GetString82()] = (int)currrentSourceMember.Properties[StringTable.GetString82()] + 1;
+						if (!currentSourceMember.Properties.ContainsKey(StringTable.GetString82()))
+							currentSourceMember.Properties[StringTable.GetString82()] = 0;
+						currentSourceMember.Properties[StringTable.GetString82()] = (int)currentSourceMember.Properties[StringTable.GetString82()] + 1;
 					}
 					if (o.OpCode == OpCodes.Switch)
 					{
 						if (o is SwitchInstruction)
 						{
-							if (!currrentSourceMember.Properties.ContainsKey(StringTable.GetString70()))
-								currrentSourceMember.Properties[StringTable.GetString70()] = 0;
-							currrentSourceMember.Properties[StringTable.GetString70()] = (int)currrentSourceMember.Properties[StringTable.GetString70()] + (o as SwitchInstruction).Targets.Length;
+							if (!currentSourceMember.Properties.ContainsKey(StringTable.GetString70()))
+								currentSourceMember.Properties[StringTable.GetString70()] = 0;
+							currentSourceMember.Properties[StringTable.GetString70()] = (int)currentSourceMember.Properties[StringTable.GetString70()] + (o as SwitchInstruction).Targets.Length;
 						}
 					}
 					// Any conditional jumps
 					else if (o.OpCode.FlowControl == FlowControl.Cond_Branch && CollectIlMetrics)
 					{
-						if (!currrentSourceMember.Properties.ContainsKey(StringTable.GetString70()))
-							currrentSourceMember.Properties[StringTable.GetString70()] = 0;
-						currrentSourceMember.Properties[StringTable.GetString70()] = (int)currrentSourceMember.Properties[StringTable.GetString70()] + 1;
+						if (!currentSourceMember.Properties.ContainsKey(StringTable.GetString70()))
+							currentSourceMember.Properties[StringTable.GetString70()] = 0;
+						currentSourceMember.Properties[StringTable.GetString70()] = (int)currentSourceMember.Properties[StringTable.GetString70()] + 1;
 
 					}
 				}
@@ -1020,10 +1020,10 @@ namespace AssemblyGraph
 						return;
 
 					// Add the method call to sources
-					currrentSourceMember.MethodBodyReferences.Add(newTarget);
+					currentSourceMember.MethodBodyReferences.Add(newTarget);
 
 					// Add the new edge
-					CallEdge newEdge = AddEdge(currrentSourceMember, newTarget);
+					CallEdge newEdge = AddEdge(currentSourceMember, newTarget);
 					if (newEdge != null)
 					{
 						newEdge.Annotations[StringTable.GetString17()] = StringTable.GetString83();
@@ -1036,10 +1036,10 @@ namespace AssemblyGraph
 					}
 
 					// Keep track of how many calls the source makes and how many calls the target receives
-					if (!currrentSourceMember.Properties.ContainsKey(StringTable.GetString69()))
-						currrentSourceMember.Properties[StringTable.GetString69()] = 1;
+					if (!currentSourceMember.Properties.ContainsKey(StringTable.GetString69()))
+						currentSourceMember.Properties[StringTable.GetString69()] = 1;
 					else
-						currrentSourceMember.Properties[StringTable.GetString69()] = (int)currrentSourceMember.Properties[StringTable.GetString69()] + 1;
+						currentSourceMember.Properties[StringTable.GetString69()] = (int)currentSourceMember.Properties[StringTable.GetString69()] + 1;
 
 					if (!newTarget.Properties.ContainsKey(StringTable.GetString68()))
 						newTarget.Properties[StringTable.GetString68()] = 1;
@@ -1064,7 +1064,7 @@ namespace AssemblyGraph
 					foreach (ParameterInfo param in ParameterList)
 					{
 						CallNode paramNode = GetTypeNode(param.ParameterType);
-						CallEdge newPe = AddEdge(currrentSourceMember, paramNode);
+						CallEdge newPe = AddEdge(currentSourceMember, paramNode);
 						newPe.Annotations[StringTable.GetString17()] = StringTable.GetString85();
 					}
 
@@ -1083,7 +1083,7 @@ namespace AssemblyGraph
 					foreach (LocalVariableInfo lv in mb.LocalVariables)
 					{
 						CallNode lvType = GetTypeNode(lv.LocalType);
-						CallEdge newLe = AddEdge(currrentSourceMember, lvType);
+						CallEdge newLe = AddEdge(currentSourceMember, lvType);
 						newLe.Annotations[StringTable.GetString17()] = StringTable.GetString85();
 					}
 				}
@@ -1135,12 +1135,12 @@ namespace AssemblyGraph
 
 					if (newTarget == null)
 						return;
-					currrentSourceMember.MethodBodyReferences.Add(newTarget);
+					currentSourceMember.MethodBodyReferences.Add(newTarget);
 
 					// A field that refers to its own node gets no edge and no incoming count.
-					if (currrentSourceMember != newTarget)
+					if (currentSourceMember != newTarget)
 					{
-						CallEdge newTe = AddEdge(currrentSourceMember, newTarget);
+						CallEdge newTe = AddEdge(currentSourceMember, newTarget);
 						if (newTe != null)
 						{
 							// A field whose node has the event type is recorded as a call rather
@@ -1212,7 +1212,7 @@ namespace AssemblyGraph
 			}
 		}
 
-		Assembly EventHandler(Object sender, ResolveEventArgs args)
+		Assembly ResolveAssembly(Object sender, ResolveEventArgs args)
 		{
 			Assembly a;
 			// The resolver only answers for names indexed from the input directories. Any other
@@ -1250,7 +1250,7 @@ namespace AssemblyGraph
 
 			// Subscribe to the AssemblyResolve event to locate any assemblies that the default
 			// resolver cannot find.
-			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(this.EventHandler);
+			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(this.ResolveAssembly);
 
 			foreach (string file in assemblyFiles)
 			{
@@ -1317,19 +1317,19 @@ namespace AssemblyGraph
 								try
 								{
 									// Node for the member (Method, Field, Property, Constructor, Event) - not a NestedType
-									CallNode currrentSourceMember = GetMemberNode(member);
-									if (currrentSourceMember == null)
+									CallNode currentSourceMember = GetMemberNode(member);
+									if (currentSourceMember == null)
 										continue;
 									// Members that map to one node, such as both accessors of a
 									// property, share one called-member list.
-									if (currrentSourceMember.MethodBodyReferences == null)
-										currrentSourceMember.MethodBodyReferences = new List<CallNode>();
+									if (currentSourceMember.MethodBodyReferences == null)
+										currentSourceMember.MethodBodyReferences = new List<CallNode>();
 
 									if (member.MemberType == MemberTypes.Field)
 									{
 										FieldInfo field = member as FieldInfo;
 										CallNode fieldTypeNode = GetTypeNode(field.FieldType);
-										CallEdge fieldEdge = AddEdge(currrentSourceMember, fieldTypeNode);
+										CallEdge fieldEdge = AddEdge(currentSourceMember, fieldTypeNode);
 										fieldEdge.Annotations[StringTable.GetString17()] = StringTable.GetString93();
 									}
 
@@ -1355,7 +1355,7 @@ namespace AssemblyGraph
 												// The edge goes from the interface or base member to
 												// the implementing member, the opposite direction to
 												// call edges.
-												CallEdge newEdge = AddEdge(newTargetNode, currrentSourceMember);
+												CallEdge newEdge = AddEdge(newTargetNode, currentSourceMember);
 												// GetMemberNode may return null here, and the null
 												// node becomes an edge endpoint.
 												newEdge.Annotations[StringTable.GetString17()] = StringTable.GetString94();
@@ -1388,7 +1388,7 @@ namespace AssemblyGraph
 										{
 											foreach (Instruction o in reader)
 											{
-												this.AddNodesAndConnections(o, currrentSourceMember, member, methodBase);
+												this.AddNodesAndConnections(o, currentSourceMember, member, methodBase);
 											}
 										}
 									}
@@ -1450,11 +1450,11 @@ namespace AssemblyGraph
 					if (node.MethodBodyReferences != null)
 					{
 						writer.WriteStartElement(StringTable.GetString105());
-						foreach (CallNode cs in node.MethodBodyReferences)
+						foreach (CallNode callee in node.MethodBodyReferences)
 						{
 							// Called-member ids are written as a separated list. Duplicates stay
 							// because the list keeps one entry per call site.
-							writer.WriteString(cs.Id.ToString() + StringTable.GetString55());
+							writer.WriteString(callee.Id.ToString() + StringTable.GetString55());
 						}
 						writer.WriteEndElement();
 					}
@@ -1474,12 +1474,12 @@ namespace AssemblyGraph
 							}
 						}
 
-						foreach (CallNode cg in ls.Values)
+						foreach (CallNode child in ls.Values)
 						{
-							Q.Enqueue(cg);
+							Q.Enqueue(child);
 							// Containment edges are collected during the walk, one per parent and
 							// child pair, and written after all the nodes.
-							edgeList.Add(new KeyValuePair<int, int>(node.Id, cg.Id));
+							edgeList.Add(new KeyValuePair<int, int>(node.Id, child.Id));
 						}
 					}
 				}
@@ -1580,8 +1580,8 @@ namespace AssemblyGraph
 							insert.ExecuteNonQuery();
 						}
 
-						foreach (CallNode tG in node.ChildrenByFullName.Values)
-							Q.Enqueue(tG);
+						foreach (CallNode child in node.ChildrenByFullName.Values)
+							Q.Enqueue(child);
 					}
 
 					transaction.Commit();
@@ -1670,9 +1670,9 @@ namespace AssemblyGraph
 									}
 								}
 
-								foreach (CallNode cg in ls.Values)
+								foreach (CallNode child in ls.Values)
 								{
-									Q.Enqueue(cg);
+									Q.Enqueue(child);
 								}
 							}
 						}
@@ -1681,11 +1681,11 @@ namespace AssemblyGraph
 						foreach (CallNode node in callers)
 						{
 							string s = StringTable.GetString25();
-							foreach (CallNode cs in node.MethodBodyReferences)
+							foreach (CallNode callee in node.MethodBodyReferences)
 							{
 								// Every node has its breadth-first id by now, also the callees
 								// dequeued after their caller.
-								s += cs.Id + StringTable.GetString116();
+								s += callee.Id + StringTable.GetString116();
 							}
 							set.CommandText = StringTable.GetString115();
 							set.Parameters[0].Value = node.Id;
