@@ -116,12 +116,10 @@ namespace AssemblyGraph
 		{
 			// The existing file is deleted first so the schema statements below run against an
 			// empty database.
-			string f = filename;
-
 			// Delete the file if it exists. 
 			try
 			{
-				File.Delete(f);
+				File.Delete(filename);
 			}
 			catch (Exception e)
 			{
@@ -131,7 +129,7 @@ namespace AssemblyGraph
 			}
 
 			// Create the file, and build the tables in it.
-			sqlite_conn = new SQLiteConnection(StringTable.GetString2() + f + StringTable.GetString3());
+			sqlite_conn = new SQLiteConnection(StringTable.GetString2() + filename + StringTable.GetString3());
 			sqlite_conn.Open();
 			// The schema statements run in this order. An error in any of them is not caught and
 			// stops creation.
@@ -147,7 +145,7 @@ namespace AssemblyGraph
 				finally
 				{
 					if (command != null)
-						((IDisposable)command).Dispose();
+						command.Dispose();
 				}
 			}
 		}
@@ -158,9 +156,7 @@ namespace AssemblyGraph
 		/// <param name="filename">File name</param>
 		public void OpenDatabase(string filename)
 		{
-			string f = filename;
-
-			sqlite_conn = new SQLiteConnection(StringTable.GetString2() + f + StringTable.GetString3());
+			sqlite_conn = new SQLiteConnection(StringTable.GetString2() + filename + StringTable.GetString3());
 			sqlite_conn.Open();
 			// Here the statements run against a database that may already hold the schema, so a
 			// SQLiteException from one statement is ignored and the rest still run.
@@ -184,7 +180,7 @@ namespace AssemblyGraph
 				finally
 				{
 					if (command != null)
-						((IDisposable)command).Dispose();
+						command.Dispose();
 				}
 			}
 		}
@@ -493,15 +489,14 @@ namespace AssemblyGraph
 					node.Properties[StringTable.GetString27()] = StringTable.GetString42();
 
 				// Get the modifiers
-				Type t = type;
 				String Modifiers = StringTable.GetString25();
 
-				if (t.IsPublic)
+				if (type.IsPublic)
 					Modifiers += StringTable.GetString43();
 				else
 					Modifiers += StringTable.GetString44();
 
-				if (t.IsVisible)
+				if (type.IsVisible)
 					Modifiers += StringTable.GetString45();
 
 				Modifiers = Modifiers.Trim();
@@ -514,14 +509,12 @@ namespace AssemblyGraph
 
 			// Edges for base type, interfaces and generic definition are only made for explicitly loaded assemblies
 			if (explicitAssemblies.ContainsKey(type.Assembly)){
-				CallNode curr = TreeType;
-
 				// For System.Object the BaseType is null, so that check ends the base-type
 				// recursion.
 				if (type.BaseType != null && type.BaseType != type)
 				{
 					CallNode NewTarget = GetTypeNode(type.BaseType);
-					CallEdge edge = AddEdge(curr, NewTarget);
+					CallEdge edge = AddEdge(TreeType, NewTarget);
 					if (edge != null)
 						edge.Annotations[StringTable.GetString17()] = StringTable.GetString47();
 				}
@@ -529,7 +522,7 @@ namespace AssemblyGraph
 				foreach (Type i in type.GetInterfaces())
 				{
 					CallNode NewTarget = GetTypeNode(i);
-					CallEdge edge = AddEdge(curr, NewTarget);
+					CallEdge edge = AddEdge(TreeType, NewTarget);
 					if (edge != null)
 						edge.Annotations[StringTable.GetString17()] = StringTable.GetString48();
 				}
@@ -543,7 +536,7 @@ namespace AssemblyGraph
 					if (type != t)
 					{
 						CallNode NewTarget = GetTypeNode(t);
-						CallEdge edge = AddEdge(curr, NewTarget);
+						CallEdge edge = AddEdge(TreeType, NewTarget);
 						if (edge != null)
 							edge.Annotations[StringTable.GetString17()] = StringTable.GetString49();
 					}

@@ -277,9 +277,7 @@ namespace AssemblyGraph
 
 		private byte ReadByte()
 		{
-			// The incremented value minus one is the index before the increment, so this returns
-			// the current byte and advances by one.
-			return this.code[System.Threading.Interlocked.Increment(ref this.position) - 1];
+			return this.code[this.position++];
 		}
 
 		private sbyte ReadSByte()
