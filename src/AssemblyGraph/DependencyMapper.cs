@@ -300,8 +300,8 @@ namespace AssemblyGraph
 			// This is a link to the module node, starting with its parent assembly -
 			// unless there is no assembly, then the root is used
 			CallNode TreeModule;
-			// Modules without an assembly hang directly under the root. Lines 289 and 291 still
-			// read module.Assembly in that case.
+			// Modules without an assembly hang directly under the root. Adding the module node
+			// below still reads module.Assembly in that case.
 			if (module.Assembly != null)
 				TreeModule = GetAssemblyNode(module.Assembly);
 			else
