@@ -29,7 +29,7 @@ namespace NorviRo
         public Dictionary<int, TEdge> m_Eid2Edge = new Dictionary<int, TEdge>();
         public Dictionary<int, List<TEdge>> m_FromNid2Edges = new Dictionary<int, List<TEdge>>();
 
-        private SQLiteConnection myconnection;
+        private SQLiteConnection m_Connection;
         private int m_CurrentNid = 1;
         private int m_CurrentEid = 1;
 
@@ -50,20 +50,19 @@ namespace NorviRo
 
         public void createSqlDatabase(string filename)
         {
-            String path = filename;
             try
             {
                 // File.Delete does nothing for a missing file. It throws if the file is locked,
                 // which is reported as the database being in use.
-                File.Delete(path);
+                File.Delete(filename);
             }
             catch (Exception e)
             {
                 throw new Exception("Could not clear database (is it in use by another application?)", e);
             }
 
-            myconnection = new SQLiteConnection("Data Source=" + path + "; UseUTF16Encoding=False");
-            myconnection.Open();
+            m_Connection = new SQLiteConnection("Data Source=" + filename + "; UseUTF16Encoding=False");
+            m_Connection.Open();
             String[] commands = new String[]{
                 "CREATE TABLE edges (eid INTEGER PRIMARY KEY, fromnid INTEGER, tonid INTEGER)",
                 "CREATE TABLE nodeattr (nid INTEGER KEY, key STRING, value STRING, type STRING)",
@@ -76,7 +75,7 @@ namespace NorviRo
             };
             foreach (String cmd in commands)
             {
-                using (SQLiteCommand command = new SQLiteCommand(myconnection))
+                using (SQLiteCommand command = new SQLiteCommand(m_Connection))
                 {
                     command.CommandText = cmd;
                     command.ExecuteNonQuery();
@@ -86,9 +85,8 @@ namespace NorviRo
 
         public void createCanonicalDatabase(string filename)
         {
-            String path = filename;
-            myconnection = new SQLiteConnection("Data Source=" + path + "; UseUTF16Encoding=False");
-            myconnection.Open();
+            m_Connection = new SQLiteConnection("Data Source=" + filename + "; UseUTF16Encoding=False");
+            m_Connection.Open();
             String[] commands = new String[]{
                 "DROP TABLE IF EXISTS dotnetimporter",
                 "CREATE TABLE dotnetimporter (name TEXT, type TEXT, identifier TEXT, fanin INT, fanout INT, complexity INT, codesize INT)",
@@ -100,7 +98,7 @@ namespace NorviRo
             };
             foreach (String cmd in commands)
             {
-                using (SQLiteCommand command = new SQLiteCommand(myconnection))
+                using (SQLiteCommand command = new SQLiteCommand(m_Connection))
                 {
                     command.CommandText = cmd;
                     try
@@ -121,7 +119,7 @@ namespace NorviRo
 
         private void closeDatabase()
         {
-            myconnection.Close();
+            m_Connection.Close();
         }
 
         public TNode addNode(string p_Type, string p_Name, string p_Token, TNode p_Parent, int p_Group, bool p_IsPrimary)
@@ -305,20 +303,18 @@ namespace NorviRo
                     a.m_Attributes["_icon"] = "class";
                     if (group == "Enum")
                         a.m_Attributes["_icon"] = "enum";
-                    Type t2 = type;
                     String mods = "";
-                    if (t2.IsPublic)
+                    if (type.IsPublic)
                         mods += "public ";
                     else
                         mods += "private ";
-                    if (t2.IsVisible)
+                    if (type.IsVisible)
                         mods += "visible ";
                     mods = mods.Trim();
                     a.m_Attributes["access modifier"] = mods;
                     a.m_Attributes["location"] = type.Assembly.Location;
                 }
                 node = node.m_Children[name];
-                TNode child = node;
 
                 { //add new edges only if we are in a user assembly
 
@@ -332,14 +328,14 @@ namespace NorviRo
                         if (type.BaseType != null && type.BaseType != type)
                         {
                             TNode basetypenode = getTypeNode(type.BaseType);
-                            TEdge e = addEdge(child, basetypenode);
+                            TEdge e = addEdge(node, basetypenode);
                             if (e != null) //self reference check (Object)
                                 e.m_Attributes["type"] = "inherits";
                         }
                         foreach (Type intfc in type.GetInterfaces())
                         {
                             TNode inftypenode = getTypeNode(intfc);
-                            TEdge e = addEdge(child, inftypenode);
+                            TEdge e = addEdge(node, inftypenode);
                             if (e != null) //self reference check (implement IDisposable)
                                 e.m_Attributes["type"] = "implements";
                         }
@@ -351,7 +347,7 @@ namespace NorviRo
                             if (type != genericBase)
                             {
                                 TNode genericBaseNode = getTypeNode(genericBase);
-                                TEdge edge = addEdge(child, genericBaseNode);
+                                TEdge edge = addEdge(node, genericBaseNode);
                                 if (edge != null)
                                     edge.m_Attributes["type"] = "instantiates";
                             }
@@ -1051,12 +1047,12 @@ namespace NorviRo
                 List<KeyValuePair<int, int>> hierarchyEdges = new List<KeyValuePair<int, int>>();
 
                 //Breadth first traversal
-                Queue<TNode> stack = new Queue<TNode>();
-                stack.Enqueue(m_Root);
+                Queue<TNode> queue = new Queue<TNode>();
+                queue.Enqueue(m_Root);
 
-                while (stack.Count != 0)
+                while (queue.Count != 0)
                 {
-                    TNode node = stack.Dequeue();
+                    TNode node = queue.Dequeue();
 
                     writer.WriteStartElement("node");
                     writer.WriteAttributeString("nid", node.m_Id.ToString());
@@ -1098,7 +1094,7 @@ namespace NorviRo
                         }
                         foreach (TNode snode in sorted.Values)
                         {
-                            stack.Enqueue(snode);
+                            queue.Enqueue(snode);
                             hierarchyEdges.Add(new KeyValuePair<int, int>(node.m_Id, snode.m_Id));
                         }
                     }
@@ -1147,17 +1143,17 @@ namespace NorviRo
         {
             createCanonicalDatabase(filename);
 
-            Queue<TNode> stack = new Queue<TNode>();
-            stack.Enqueue(m_Root);
+            Queue<TNode> queue = new Queue<TNode>();
+            queue.Enqueue(m_Root);
 
             // All rows go in one transaction, so the inserts are committed together instead of one
             // commit per row.
-            using (SQLiteTransaction tra = myconnection.BeginTransaction())
+            using (SQLiteTransaction tra = m_Connection.BeginTransaction())
             {
-                while (stack.Count != 0)
+                while (queue.Count != 0)
                 {
-                    TNode node = stack.Dequeue();
-                    using (SQLiteCommand command = new SQLiteCommand(myconnection))
+                    TNode node = queue.Dequeue();
+                    using (SQLiteCommand command = new SQLiteCommand(m_Connection))
                     {
                         command.CommandText = "INSERT INTO dotnetimporter (identifier, name, type, fanin, fanout, complexity, codesize) VALUES (?,?,?,?,?,?,?)";
                         { object tmp; node.m_Attributes.TryGetValue("full identifier", out tmp); command.Parameters.AddWithValue(null, tmp); }
@@ -1169,10 +1165,9 @@ namespace NorviRo
                         { object tmp; node.m_Attributes.TryGetValue("codesize", out tmp); command.Parameters.AddWithValue(null, tmp); }
                         command.ExecuteNonQuery();
                     }
-                    Dictionary<String, TNode>.ValueCollection children = node.m_Children.Values;
-                    foreach (TNode tn in children)
+                    foreach (TNode tn in node.m_Children.Values)
                     {
-                        stack.Enqueue(tn);
+                        queue.Enqueue(tn);
                     }
                 }
                 tra.Commit();
@@ -1187,12 +1182,12 @@ namespace NorviRo
 
             int nid = 1;
             int eid = 1;
-            Queue<TNode> stack = new Queue<TNode>();
-            stack.Enqueue(m_Root);
+            Queue<TNode> queue = new Queue<TNode>();
+            queue.Enqueue(m_Root);
             List<TNode> referencing = new List<TNode>();
 
-            using (SQLiteTransaction tra = myconnection.BeginTransaction())
-            using (SQLiteCommand command = new SQLiteCommand(myconnection))
+            using (SQLiteTransaction tra = m_Connection.BeginTransaction())
+            using (SQLiteCommand command = new SQLiteCommand(m_Connection))
             {
                 // One command object is reused for every insert, so its three positional
                 // parameters are created once and only their values change per row.
@@ -1200,9 +1195,9 @@ namespace NorviRo
                 command.Parameters.Add(new SQLiteParameter());
                 command.Parameters.Add(new SQLiteParameter());
 
-                while (stack.Count != 0)
+                while (queue.Count != 0)
                 {
-                    TNode node = stack.Dequeue();
+                    TNode node = queue.Dequeue();
                     // Node ids are reassigned here in breadth-first order, overwriting the ids
                     // given by addNode. Reference lists and edge rows are written only after every
                     // node has been dequeued, so they carry the new ids.
@@ -1249,7 +1244,7 @@ namespace NorviRo
                         }
                         foreach (TNode snode in sorted.Values)
                         {
-                            stack.Enqueue(snode);
+                            queue.Enqueue(snode);
                         }
                     }
                 }
